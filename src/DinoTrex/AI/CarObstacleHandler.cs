@@ -1,0 +1,57 @@
+using UnityEngine;
+namespace DinoTrex.AI
+{
+    /// <summary>
+    /// A trigger sensor on a car that brakes while any solid, non-waypoint collider other than the
+    /// car itself is inside it.
+    /// </summary>
+    public class CarObstacleHandler : MonoBehaviour
+    {
+        AICarController m_aicarcontroller;
+
+        private void Awake()
+        {
+            m_aicarcontroller = GetComponentInParent<AICarController>();
+        }
+        private void OnTriggerEnter(Collider other)
+        {
+            if (other.isTrigger)
+            {
+                return;
+            }
+
+            if (other.gameObject.layer == LayerMask.NameToLayer("AICarWayPoint"))
+            {
+                return;
+            }
+
+            if (other.gameObject == m_aicarcontroller.gameObject)
+            {
+                return;
+            }
+
+            m_aicarcontroller.brake = true;
+        }
+
+        private void OnTriggerExit(Collider other)
+        {
+            if (other.isTrigger)
+            {
+                return;
+            }
+
+            if (other.gameObject.layer == LayerMask.NameToLayer("AICarWayPoint"))
+            {
+                return;
+            }
+
+            if (other.gameObject == m_aicarcontroller.gameObject)
+            {
+                return;
+            }
+            // Any non-ignored collider leaving releases the brake, even if others are still
+            // inside.
+            m_aicarcontroller.brake = false;
+        }
+    }
+}

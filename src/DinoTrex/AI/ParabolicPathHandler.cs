@@ -1,0 +1,27 @@
+using DinoTrex.AI;
+using UnityEngine;
+
+namespace DinoTrex.AI
+{
+    public class ParabolicPathHandler : MonoBehaviour
+    {
+        private AICarController aICarController;
+
+        private void Awake()
+        {
+            aICarController = GetComponentInParent<AICarController>();
+        }
+
+        /// <summary>
+        /// Starts the parabola path only when the waypoint entered is this car's current target, so
+        /// passing through other waypoints is ignored.
+        /// </summary>
+        private void OnTriggerEnter(Collider other)
+        {
+            if (other.GetComponent<CarAIWayPoint>() && aICarController.target == other.transform)
+            {
+                aICarController.ActiveParabolaPath(other.GetComponent<CarAIWayPoint>());
+            }
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class CommonData
+{
+    public MenuAd MenuAd;
+    public Discount Discount;
+    public ExitPage ExitPage;
+    public string MoreGames;
+    public MiniMoreGames MiniMoreGames;
+}
+
+[System.Serializable]
+public class BaseData
+{
+    public List<ADS> MenuAds;                   // Specify the order in which the MenuAds should be played.
+    public List<ADS> VideoAds;                  // Specify the order in which the VideoAds should be played.
+    public List<ADS> RewardVideoAds;            // Specify the order in which the RewardVideoAds should be played.
+    public List<ADS> InterstitialAds;           // Specify the order in which the InterstitialAds should be played.
+
+    public Promo Promo;             
+    public Share Share;
+    public RatePopUp RatePopUp;
+    public SharePopUp SharePopUp;
+    public AdsDelay AdsDelay;
+}
+
+
+
+public class ServerDataHandler : MonoBehaviour
+{
+    public CommonData CommonData;
+    public BaseData BaseData;
+
+    public static ServerDataHandler Instance;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+      
+    }
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    /// <summary>
+    /// If a request errors, the matching field keeps its previous serialized value. LoadServerData
+    /// reads BaseData.AdsDelay afterwards, so that value must not be null.
+    /// </summary>
+    public IEnumerator LoadServerData()
+    {
+        WWW www = new WWW(PluginManager.Instance.CommonDataURL);
+        yield return www;
+
+        if(www.error == null)
+        {
+            CommonData = JsonUtility.FromJson<CommonData>(www.text);
+        }
+
+        www = new WWW(PluginManager.Instance.BaseDataURL);
+        yield return www;
+
+        if (www.error == null)
+        {
+            BaseData = JsonUtility.FromJson<BaseData>(www.text);
+        }
+
+        yield return null;
+        CaltaVoLibHandler.Instance.LoadWebView();
+        // Starting lastShown at AdToAdDelay lets the first level-end interstitial pass the gap
+        // check as soon as any time has elapsed.
+        PluginManager.Instance.lastShown = BaseData.AdsDelay.AdToAdDelay;
+
+
+
+    }
+}
