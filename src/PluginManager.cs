@@ -229,7 +229,7 @@ public class PluginManager : MonoBehaviour
     /// </summary>
     public void ShowInterstialAd(int index)
     {
-        if (Instance.isInternetAvailable)
+        if (Instance.isInternetAvailable && !GameDataHandler.Instance.GameData.NoadsPurchased)
         {
             InterstialAdIndex = index;
             InterstialAdsCount = ServerDataHandler.Instance.BaseData.InterstitialAds.Count;

@@ -79,3 +79,81 @@ public class ServerDataHandler : MonoBehaviour
 
     }
 }
+
+public enum ADS { ADMOB, CALTAVO, VUNGLE, UNITY, IRONSOURCE }
+
+[System.Serializable]
+public class MenuAd
+{
+    public List<string> excludeMenuAds;
+    public Caltavo CaltaVoAd;
+}
+
+[System.Serializable]
+public class Caltavo
+{
+    public string Portrait_Link;
+    public string Landscape_Link;
+    public string PackageName;
+}
+
+[System.Serializable]
+public class Discount
+{
+    public string DisCountText;
+    public bool isAvailable;
+}
+
+[System.Serializable]
+public class ExitPage
+{
+    public string Landscape_Link;
+    public string Portrait_Link;
+}
+
+[System.Serializable]
+public class MiniMoreGames
+{
+    public string folderLocation;
+    public List<string> miniGamesPkg;
+}
+
+[System.Serializable]
+public class Promo
+{
+    public bool isEnabled;
+    public string PromoCode;
+    public int PromoCoins;
+}
+
+[System.Serializable]
+public class Share
+{
+    public string FacebookShare;
+    public string TwitterShare;
+    public string WhatsAppShare;
+}
+
+[System.Serializable]
+public class RatePopUp
+{
+    public List<int> levelNumbers;
+    public string message;
+    public int Coins;
+}
+
+[System.Serializable]
+public class SharePopUp
+{
+    public List<int> levelNumbers;
+    public string message;
+    public int Coins;
+}
+
+[System.Serializable]
+public class AdsDelay
+{
+    public float AdToAdDelay;           // Seconds between level-end interstitials, compared with PluginManager.lastShown.
+    public float LevelCompletedDelay;
+    public float LevelFailedDelay;
+}

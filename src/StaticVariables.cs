@@ -110,7 +110,7 @@ public class StaticVariables : MonoBehaviour
 
         if (!noNeedOfToast)
         {
-            BigCodeLibHandler.Instance.ShowToast(cash + " Cash Added Successfully...!");
+            CaltaVoLibHandler.Instance.ShowToast(cash + " Cash Added Successfully...!");
         }
 
         if (cashUpdate != null)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DinoTrex;
-using Stores;
 using UnityEngine.EventSystems;
 
 namespace DinoTrex
@@ -104,7 +103,7 @@ namespace DinoTrex
             #region shooting
             if (_playerController && _playerController.WithGun)
             {
-                if (_playerController.gameManager.shootType == GameManager.ShootType.Auto)
+                if (_playerController.gameManager.shootType == GameManager.ShootType.AutoShoot)
                 {
 
                     ray = Cam.ViewportPointToRay(RayVector);

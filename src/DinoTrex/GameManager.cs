@@ -181,6 +181,7 @@ public class GameManager : MonoBehaviour
 
     public void ShowLevelComplete()
     {
+        isGameFinished = true;
         _UIHandler.GamePlayCanvas(false);
         _UIHandler.LevelCompletePage(true);
 
@@ -191,6 +192,7 @@ public class GameManager : MonoBehaviour
 
     public void ShowLevelFail()
     {
+        isGameFinished = true;
         _UIHandler.GamePlayCanvas(false);
         _UIHandler.LevelFailPage(true);
         SoundManager.Instance.PlayLevelFailSound();
@@ -199,6 +201,7 @@ public class GameManager : MonoBehaviour
 
     public void ShowTutorialComplete()
     {
+        isGameFinished = true;
         _UIHandler.GamePlayCanvas(false);
         _UIHandler.TutorialComplete(true);
 
@@ -229,10 +232,10 @@ public class GameManager : MonoBehaviour
 
     public void OnResumeSuccess()
     {
-        pauseGame = true;
+        pauseGame = false;
         // Resuming grants half the level's time; SelectedLevel is one-based into LevelDetail.
         LevelTimeManager.Instance.TargetTime = LevelManager.instance.LevelDetail[StaticVariables.Instance.SelectedLevel - 1].LevelTime / 2;
-        LevelTimeManager.Instance.StartTimer = false;
+        LevelTimeManager.Instance.StartTimer = true;
         _UIHandler.GamePlayCanvas(true);
         _UIHandler.ResumePage(false);
     }

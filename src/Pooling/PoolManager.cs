@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Pooling
+namespace DinoTrex.Pooling
 {
     /// <summary>
     /// Keeps one list per prefab. An object counts as free whenever it is inactive in the

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Pooling;
+using DinoTrex.Pooling;
 
 namespace DinoTrex.AI
 {
