@@ -286,12 +286,12 @@ namespace DinoTrex.AI
             PlayerTransformPosition = Player.transform.position;
             // Aims 2 units above the player's pivot rather than at its feet.
             PlayerTransformPosition.y += 2f;
-            HeadPoint.transform.LookAt(PlayerTransformPosition);
             transform.LookAt(Player);
             tempRotation = transform.localEulerAngles;
             tempRotation.x = 0;
             tempRotation.z = 0;
             transform.rotation = Quaternion.Euler(tempRotation);
+            HeadPoint.transform.LookAt(PlayerTransformPosition);
             playerShootPosition = Player.transform.position;
             playerShootPosition.y += 2f;
             return playerShootPosition;
