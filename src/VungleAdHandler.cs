@@ -70,15 +70,15 @@ public class VungleAdHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Reloads the same placement so the next request finds it ready. Only a completed view
-    /// triggers the reward path.
+    /// Reloads the same placement so the next request finds it ready. Only a completed view of the rewarded
+    /// placement triggers the reward path.
     /// </summary>
     private void OnAdFinishedEvent(string placementID, AdFinishedEventArgs args)
     {
         Vungle.onAdFinishedEvent -= OnAdFinishedEvent;
 
         LoadAd(placementID);
-        if (args.IsCompletedView)
+        if (args.IsCompletedView && placementID == RewardedVideoPlacementID)
         {
             PluginManager.Instance.onRewardedVideoFinished();
         }
