@@ -7,9 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public class Object
     {
         static int nextId;
@@ -28,7 +25,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
 
         public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -110,15 +106,13 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             foreach (var mb in components.OfType<MonoBehaviour>().ToArray())
                 if (mb) Engine.Call(mb, methodName, value);
         }
 
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.CompareTag(tag));
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.activeInHierarchy && g.CompareTag(tag)).ToArray();
     }
 
@@ -135,7 +129,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -162,18 +156,8 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Any(i => i.owner == (object)this);
-
+        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time });
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, null));
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.coroutines.Where(c => c.stack.Contains(routine))) c.done = true; }
-        public void StopAllCoroutines() { foreach (var c in Engine.coroutines.Where(c => c.owner == (object)this)) c.done = true; }
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -184,20 +168,12 @@ namespace UnityEngine
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
-    }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) => until = Time.unscaledTime + time;
-        public override bool keepWaiting => Time.unscaledTime < until;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -216,17 +192,13 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime => fixedDeltaTime * timeScale;
         public static float unscaledDeltaTime => fixedDeltaTime;
-        public static float fixedTime => time;
         static double scaled, unscaled;
         public static float time => (float)scaled;
         public static float unscaledTime => (float)unscaled;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
-        internal static float levelLoadTime;
 
         internal static void Advance() { frameCount++; scaled += (double)fixedDeltaTime * timeScale; unscaled += fixedDeltaTime; }
-        internal static void Reset() { scaled = unscaled = levelLoadTime = 0; frameCount = 0; timeScale = 1; fixedDeltaTime = 0.02f; }
+        internal static void Reset() { scaled = unscaled = 0; frameCount = 0; timeScale = 1; fixedDeltaTime = 0.02f; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -234,15 +206,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
     /// <summary>The frame loop and the world's registries.</summary>
     internal static class Engine
     {
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+        internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
@@ -381,7 +350,7 @@ namespace UnityEngine
             foreach (var b in Running().ToArray()) if (b.isActiveAndEnabled) Call(b, "Update", null);
             foreach (var inv in invokes.Where(i => Time.time >= i.at).ToArray())
             {
-                if (inv.repeat >= 0) inv.at += Math.Max(inv.repeat, 0.0001f); else invokes.Remove(inv);
+                invokes.Remove(inv);
                 if (inv.owner) Call(inv.owner, inv.method, null);
             }
             foreach (var co in coroutines.ToArray()) if (!co.done && Ready(co)) Step(co);
