@@ -1,7 +1,6 @@
 // Stands in for the Vungle ads SDK as VungleAdHandler calls it: init, loadAd, playAd, isAdvertAvailable, onPause/onResume and three events.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 public class AdFinishedEventArgs
 {
@@ -20,13 +19,11 @@ public static class Vungle
     public static bool IsPaused { get; private set; }
 
     static readonly HashSet<string> loaded = new HashSet<string>();
-    static readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
-    static VungleRunner runner;
 
     // Reports ready on the next frame.
     public static void init(string appId, string[] placements)
     {
-        Later(() => onInitializeEvent?.Invoke());
+        SdkCallbacks.Later(() => onInitializeEvent?.Invoke());
     }
 
     public static void loadAd(string placementID)
@@ -46,7 +43,7 @@ public static class Vungle
     {
         if (!loaded.Remove(placementID))
             return;
-        Later(() => onAdFinishedEvent?.Invoke(placementID, new AdFinishedEventArgs { IsCompletedView = true }));
+        SdkCallbacks.Later(() => onAdFinishedEvent?.Invoke(placementID, new AdFinishedEventArgs { IsCompletedView = true }));
     }
 
     public static void onPause()
@@ -59,26 +56,6 @@ public static class Vungle
         IsPaused = false;
     }
 
-    static void Later(Action action)
-    {
-        if (runner == null)
-        {
-            GameObject go = new GameObject("VungleRunner");
-            UnityEngine.Object.DontDestroyOnLoad(go);
-            runner = go.AddComponent<VungleRunner>();
-        }
-        pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-    }
-
-    // Runs what was queued in an earlier frame; what these calls queue waits for the next one.
-    internal static void Flush()
-    {
-        List<KeyValuePair<int, Action>> due = pending.FindAll(p => p.Key < Time.frameCount);
-        pending.RemoveAll(p => p.Key < Time.frameCount);
-        foreach (KeyValuePair<int, Action> p in due)
-            p.Value();
-    }
-
     internal static void Reset()
     {
         onInitializeEvent = null;
@@ -87,16 +64,6 @@ public static class Vungle
         HasFill = true;
         IsPaused = false;
         loaded.Clear();
-        pending.Clear();
-        runner = null;
-    }
-}
-
-class VungleRunner : MonoBehaviour
-{
-    void Update()
-    {
-        Vungle.Flush();
     }
 }
 
