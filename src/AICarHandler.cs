@@ -16,13 +16,15 @@ public class AICarHandler : MonoBehaviour
     [SerializeField] private float maxSteerAngle;
     [SerializeField] private float maxBrakeTorque;
     [SerializeField] private float speedControl;
-    private bool isBrake;
+    private bool isBrake => carController.brake;
+    private DinoTrex.AI.AICarController carController;
     private Vector3 wheelPosition;
     private Quaternion wheelRotation;
 
     //this script mainly controls the wheel behaviour
     void Start()
     {
+        carController = GetComponent<DinoTrex.AI.AICarController>();
     }
 
     /// <summary>

@@ -73,7 +73,10 @@ public class InappPurchaseHandler : MonoBehaviour, IStoreListener
 
     public void PurchaseProduct(string productID)
     {
-        storeController.InitiatePurchase(productID);
+        if (isIntialized)
+        {
+            storeController.InitiatePurchase(productID);
+        }
     }
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)

@@ -209,6 +209,8 @@ public class PluginManager : MonoBehaviour
                         }
                         break;
                     case ADS.ADMOB:
+                        VideoAdIndex++;
+                        ShowVideoAd(placementID, VideoAdIndex);
                         break;
                 }
             }

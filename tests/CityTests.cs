@@ -72,6 +72,23 @@ public class CityTests : WorldTest
         Assert.Equal(1f, man.Animator.GetFloat("MoveSpeed"));
     }
 
+    [Fact] // jobs 1 and 2: a person pooled while fleeing comes back without its detour
+    public void APersonPooledWhileFleeingWalksItsWaypointsAgain()
+    {
+        Random.InitState(3); // a seed on which the person does not fall
+        var player = City(V(10, 0, 0), new[] { Person("Man") });
+        var target = Retarget(People(1, false, Vector3.zero), V(0, 0, 30));
+        RunFrames(2);
+        var detour = Active<DynamicAIWayPoint>().Single();
+        player.transform.position = V(10, 0, -200);
+        RunFrames(1);
+        player.transform.position = V(0, 0, -30);
+        RunFrames(1);
+        Assert.False(detour.gameObject.activeSelf);
+        RunSeconds(11);
+        Assert.Same(target.GetComponent<AIWayPoint>().TargetTransform, Active<AIController>().Single().targetTransform);
+    }
+
     [Fact] // job 2, police
     public void APoliceOfficerInRangeStopsAndShootsThePlayerAndWalksOnWhenThePlayerLeaves()
     {
@@ -137,7 +154,13 @@ public class CityTests : WorldTest
         RunSeconds(0.5f);
         Assert.Equal(from[0], cars[0].transform.position);
         Near(from[1] + (starts[1].TargetTransform.position - from[1]).normalized * 20f, cars[1].transform.position, 0.1f);
+        player.transform.position = V(30, 0, 300); // the first car goes back to the pool braking
+        RunFrames(1);
         truck.transform.position = V(30, 1, -100);
+        player.transform.position = V(30, 0, 30);
+        RunFrames(1);
+        starts = cars.Select(c => points.Single(w => At(w, c))).ToArray();
+        from = cars.Select(c => c.transform.position).ToArray();
         RunSeconds(0.5f);
         Near(from[0] + (starts[0].TargetTransform.position - from[0]).normalized * 20f, cars[0].transform.position, 0.1f);
 
@@ -165,8 +188,10 @@ public class CityTests : WorldTest
         var front = Wheel(car, V(1, 0.4f, 1.5f), steering: true);
         var rear = Wheel(car, V(1, 0.4f, -1.5f), steering: false);
         rear.wheelCollider.brakeTorque = 300;
+        var controller = car.AddComponent<AICarController>();
         var handler = car.AddComponent<AICarHandler>();
         SetField(handler, "wheels", new[] { front, rear });
+        SetField(handler, "maxBrakeTorque", 250f);
         SetField(handler, "maxMotorTorque", 200f);
         SetField(handler, "speedControl", 0.5f);
         RunFrames(1);
@@ -182,6 +207,10 @@ public class CityTests : WorldTest
             Assert.Equal(rot, wheel.wheelTransform.rotation);
         }
         Assert.NotEqual(car.transform.rotation, front.wheelTransform.rotation); // it rolled
+        SetField(controller, "brake", true); // as its obstacle sensor sets it
+        RunFrames(1);
+        Assert.Equal(0f, front.wheelCollider.motorTorque);
+        Assert.Equal(250f, rear.wheelCollider.brakeTorque);
     }
 
     [Fact] // job 6

@@ -228,6 +228,14 @@ public class CombatTests : WorldTest
         Run(3.2f);
         Assert.False(man.gameObject.activeSelf);
         Assert.Equal("1/5", Label("TargetCount0").text);
+
+        var other = Person(Vector3.zero); // the shot meets its head's collider: one head shot kills
+        var head = other.transform.Find("Head");
+        head.tag = "AI_Head";
+        other.GetComponent<BoxCollider>().enabled = false;
+        head.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, 4, 1);
+        Shoot(other.gameObject);
+        Assert.True(other.Animator.IsTriggerSet("DeadAnimation"));
     }
 
     [Theory]

@@ -163,6 +163,9 @@ public class LevelTests : WorldTest
         LevelComplete.Instance.DoubleRewardClick();
         Run(2); // the video, and the level-complete interstitial after its delay
         Assert.Equal(cash + 120, StaticVariables.Instance.GetCoins);
+        LevelComplete.Instance.DoubleRewardClick(); // once per level
+        Run(2);
+        Assert.Equal(cash + 120, StaticVariables.Instance.GetCoins);
     }
 
     [Fact]

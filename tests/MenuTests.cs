@@ -238,6 +238,7 @@ public class MenuTests : WorldTest
         Assert.Equal("Dino 9", picker.DinoNameText.text);
         picker.Buy();
         Assert.True(picker.ShopPage.gameObject.activeSelf);
+        Buy(picker.ShopPage.gameObject.AddComponent<ShopPage>().BuyProduct, 1); // offline the store never started: nothing is bought
         Assert.Equal(0, StaticVariables.Instance.GetCoins);
         Assert.Equal("Buy", Shown());
     }

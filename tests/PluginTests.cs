@@ -58,6 +58,21 @@ public class PluginTests : WorldTest
         Assert.Equal("No Ads Found", CaltaVoLib.LastToast);
     }
 
+    // Rule: an ADMOB video entry has no plain video and passes on to the next network.
+    [Fact]
+    public void AVideoWalkPassesOverAnAdmobEntry()
+    {
+        Advertisement.HasFill = false;
+        StartGame(online: true);
+        ServerDataHandler.Instance.BaseData.VideoAds = new() { ADS.UNITY, ADS.ADMOB, ADS.VUNGLE };
+        var placement = VungleAdHandler.Instance.RewardedVideoPlacementID;
+        Plugin.ShowVideoAd(placement, 0);
+        Assert.False(Vungle.isAdvertAvailable(placement)); // played
+        Assert.Null(CaltaVoLib.LastToast);
+        Plugin.ShowVideoAd(placement, 0);
+        Assert.Equal("No Ads Found", CaltaVoLib.LastToast);
+    }
+
     // Job 4
     [Fact]
     public void ShopVideoPlaysAdmobWhenTheOthersHaveNoAdAndGrants1000()

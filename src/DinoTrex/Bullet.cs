@@ -86,9 +86,9 @@ namespace DinoTrex
                         }
                         if (hitPoint.transform.GetComponent<DinoTrex.AI.AIController>())
                         {
-                            // AIController damage is decided by the hit object's tag, not by the
+                            // AIController damage is decided by the hit collider's tag, not by the
                             // bullet's damage value.
-                            hitPoint.transform.GetComponent<DinoTrex.AI.AIController>().DecreaseHealth(hitPoint.transform.tag);
+                            hitPoint.transform.GetComponent<DinoTrex.AI.AIController>().DecreaseHealth(hitPoint.collider.tag);
                         }
                     }
 

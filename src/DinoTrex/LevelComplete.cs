@@ -45,9 +45,16 @@ public class LevelComplete : MonoBehaviour
         PluginManager.Instance.ShowRewardedVideoAd(0, "DoubleReward");
     }
 
+    /// <summary>
+    /// Granted once per completed level.
+    /// </summary>
     public void RewardSuccess()
     {
-        StaticVariables.Instance.AddCash(reward, false);
+        if (reward > 0)
+        {
+            StaticVariables.Instance.AddCash(reward, false);
+            reward = 0;
+        }
     }
 }
 }

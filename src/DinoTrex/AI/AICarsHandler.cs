@@ -106,6 +106,7 @@ namespace DinoTrex.AI
                 // The target is assigned before rotating because RotateTowardsTarget reads it.
                 tmpController.RotateTowardsTarget();
                 tmpController.startMoving = true;
+                tmpController.brake = false;
                 if(tmpCharacter.GetComponent<VehicleBlast>())
                 {
                     tmpCharacter.GetComponent<VehicleBlast>().ResetVehicle();

@@ -140,6 +140,12 @@ namespace DinoTrex.AI
                 // Clears state a pooled character may still carry from its previous life.
                 tmpController.startMoving = true;
                 tmpController.DinoEating = false;
+                if (tmpController.dynamicWaypoint)
+                {
+                    tmpController.dynamicWaypoint.SetActive(false);
+                }
+                tmpController.dynamicWaypoint = null;
+                tmpController.rotateAwayfromPlayer = false;
 
                 instantiatedAIObjects.Add(tmpCharacter);
 
