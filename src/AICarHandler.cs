@@ -46,7 +46,7 @@ public class AICarHandler : MonoBehaviour
             }
             else //move the wheels
             {
-                if (wheels[i].steering)
+                if (wheels[i].motor)
                 {
                     wheels[i].wheelCollider.motorTorque = maxMotorTorque * speedControl;
                 }

@@ -51,9 +51,8 @@ public class HelpManager : MonoBehaviour
         if (StaticVariables.HelpCount == 3)
         {
             StaticVariables.HelpCount = 4;
+            SetHelpArrowAndText(4);
         }
-
-        SetHelpArrowAndText(4);
 
     }
 

@@ -150,6 +150,9 @@ public class CityTests : WorldTest
 
         // a truck stands in front of the first car: it waits while the second drives on
         var truck = Wall(cars[0].transform.position + cars[0].transform.forward * 6 + Vector3.up, V(2, 2, 2));
+        var crate = Wall(cars[0].transform.position + cars[0].transform.forward * 3 + Vector3.up, V(1, 1, 1));
+        RunFrames(1);
+        crate.transform.position = V(30, 1, -100); // one of the two obstacles leaves: the car still brakes
         var from = cars.Select(c => c.transform.position).ToArray();
         RunSeconds(0.5f);
         Assert.Equal(from[0], cars[0].transform.position);
@@ -182,7 +185,7 @@ public class CityTests : WorldTest
     }
 
     [Fact] // job 5
-    public void TheCarDrivesItsSteeringWheelsAndPutsTheWheelMeshesWhereTheCollidersAre()
+    public void TheCarDrivesItsMotorWheelsAndPutsTheWheelMeshesWhereTheCollidersAre()
     {
         var car = new GameObject("Car");
         var front = Wheel(car, V(1, 0.4f, 1.5f), steering: true);
@@ -195,8 +198,8 @@ public class CityTests : WorldTest
         SetField(handler, "maxMotorTorque", 200f);
         SetField(handler, "speedControl", 0.5f);
         RunFrames(1);
-        Assert.Equal(100f, front.wheelCollider.motorTorque);
-        Assert.Equal(0f, rear.wheelCollider.motorTorque);
+        Assert.Equal(0f, front.wheelCollider.motorTorque);
+        Assert.Equal(100f, rear.wheelCollider.motorTorque);
         Assert.Equal(0f, rear.wheelCollider.brakeTorque);
         car.transform.position += V(0, 0, 1);
         RunFrames(2); // the pose is taken in FixedUpdate, before the wheel rolls
@@ -209,7 +212,7 @@ public class CityTests : WorldTest
         Assert.NotEqual(car.transform.rotation, front.wheelTransform.rotation); // it rolled
         SetField(controller, "brake", true); // as its obstacle sensor sets it
         RunFrames(1);
-        Assert.Equal(0f, front.wheelCollider.motorTorque);
+        Assert.Equal(0f, rear.wheelCollider.motorTorque);
         Assert.Equal(250f, rear.wheelCollider.brakeTorque);
     }
 
@@ -245,12 +248,12 @@ public class CityTests : WorldTest
         RunFrames(2);
         var man = Active<AIController>().Single();
         Assert.True(man.Animator.IsTriggerSet("FallingRight"));
-        RunSeconds(0.9f);
+        RunSeconds(2.9f); // the current clip's 2 s and one more
         Assert.Equal(Vector3.zero, man.transform.position);
         RunSeconds(3.5f);
         var crawled = man.transform.position;
         Near(V(-18, 0, 0), crawled, 0.3f); // three seconds at full speed
-        RunSeconds(2.5f);
+        RunSeconds(0.5f);
         Assert.Equal(crawled, man.transform.position);
         RunSeconds(1);
         Assert.True(man.transform.position.x < crawled.x - 1);
@@ -367,7 +370,7 @@ public class CityTests : WorldTest
         var p = MakePrefab(name);
         p.tag = "CityAI";
         p.layer = 8;
-        p.AddComponent<Animator>();
+        p.AddComponent<Animator>().CurrentClip = new AnimationClip { length = 2 };
         Box(p, Vector3.up, V(1, 2, 1), false);
         p.AddComponent<Rigidbody>();
         var voice = p.AddComponent<AudioSource>();

@@ -205,14 +205,14 @@ public class CombatTests : WorldTest
     }
 
     [Fact]
-    public void BulletsBlastACarOnTheHitAfterZeroAndKillAPersonWithFiveBodyHits()
+    public void BulletsBlastACarOnTheHitThatEmptiesItsHealthAndKillAPersonWithFiveBodyHits()
     {
         StartGame(online: false);
         Play(7);
         Start(1.5f);
         var car = Car(Vector3.zero);
-        for (int i = 0; i < 4; i++) Shoot(car.gameObject);
-        Assert.Equal(0, car.health);
+        for (int i = 0; i < 3; i++) Shoot(car.gameObject);
+        Assert.Equal(25, car.health);
         Assert.False(car.BlastParticles.activeSelf);
         Shoot(car.gameObject);
         Assert.True(car.BlastParticles.activeSelf);
@@ -260,6 +260,18 @@ public class CombatTests : WorldTest
         Assert.Equal(300 - damage, p.Health);
         Run(5);
         Assert.True(enemy.transform.position.magnitude < spawn.magnitude - 20);
+        // no free bullet in a pool that may not grow, and one of this enemy off the navmesh: no shot, no agent, nothing throws
+        var pool = ObjectPooler.Instance;
+        var items = pool.ItemsToPool;
+        pool.ItemsToPool = new();
+        EngineHost.SetField(pool, "pooledObjects", new System.Collections.Generic.List<GameObject>());
+        var stray = Spawn(type, Vector3.up * 600);
+        Run(1.1f);
+        Shoot(enemy);
+        Assert.Equal(100f, (float)script.health);
+        Assert.Equal(Vector3.up * 600, stray.transform.position);
+        pool.ItemsToPool = items;
+        Object.Destroy(stray);
 
         int hits = 4;
         if (type != TargetTypes.Armys)
@@ -268,7 +280,6 @@ public class CombatTests : WorldTest
             Shoot(enemy);
             Assert.Equal(100f, (float)script.health); // "Need Bigger Dinosaur"
             Allow(p, type, true);
-            hits = 5;
         }
         for (int i = 1; i < hits; i++) Shoot(enemy);
         Assert.Equal("0/2", Label("TargetCount" + (int)type).text);

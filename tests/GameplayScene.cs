@@ -76,7 +76,7 @@ public static class GameplayScene
             case 11: return Level(300, T(TargetTypes.Tanks, 2, 1));
             case 13: return Level(300, T(TargetTypes.Drone, 2, 1));
             case 14: return Level(300, T(TargetTypes.Helicopter, 2, 1));
-            case 12: return Level(10, T(TargetTypes.SurvivalTask, 1000, 3));
+            case 12: case 20: return Level(10, T(TargetTypes.SurvivalTask, 1000, 3));
             default: return Level(300, T(TargetTypes.Armys, 5, 2));
         }
     }

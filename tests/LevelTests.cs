@@ -52,7 +52,7 @@ public class LevelTests : WorldTest
         first[0].DecreaseHealth(100);
         Assert.Equal("1/3", Label("TargetCount2").text);
         Assert.Equal("Kill 2 Soliders", MissionPanal.Instance.MissionTextOnPage[2].text);
-        Assert.Equal(60, StaticVariables.Instance.Score);
+        Assert.Equal(30, StaticVariables.Instance.Score); // a kill's points, none for the set-up
         first[1].DecreaseHealth(100);
         Assert.Empty(Alive());
         Run(3.1f);
@@ -65,14 +65,14 @@ public class LevelTests : WorldTest
         Assert.Equal("", MissionPanal.Instance.MissionCountTextsOnPage[2].text);
         Assert.True(MissionPanal.Instance.TickMarks[2].activeSelf);
         respawned[1].DecreaseHealth(100); // after the end: changes nothing
-        Assert.Equal(120, StaticVariables.Instance.Score);
+        Assert.Equal(90, StaticVariables.Instance.Score);
         Assert.Equal("3/3", Label("TargetCount2").text);
         Run(1.9f);
         Assert.False(Open(UI.LevelCompleteCanvas));
         Run(0.2f);
         Assert.True(Open(UI.LevelCompleteCanvas));
-        Assert.Equal("120", Label("RewardText").text);
-        Assert.Equal(cash + 120, StaticVariables.Instance.GetCoins);
+        Assert.Equal("90", Label("RewardText").text);
+        Assert.Equal(cash + 90, StaticVariables.Instance.GetCoins);
     }
 
     [Fact]
@@ -108,6 +108,10 @@ public class LevelTests : WorldTest
 
         Run(2); // the level's end stops the enemies: no more shots
         Assert.Empty(Object.FindObjectsOfType<Bullet>());
+
+        Play(20); // a survival level after 16 spawns from the hard set
+        Start(3.1f);
+        Assert.Equal(3, TargetManager.Instance.transform.childCount);
     }
 
     [Fact]
@@ -154,18 +158,18 @@ public class LevelTests : WorldTest
         Run(2.1f);
         Assert.True(Open(UI.LevelCompleteCanvas));
         Assert.True(SoundManager.Instance.LevelComplete.isPlaying);
-        Assert.Equal("60", Label("RewardText").text);
-        Assert.Equal(cash + 60, StaticVariables.Instance.GetCoins);
-        Assert.Equal(60, StaticVariables.Instance.BestScore);
+        Assert.Equal("30", Label("RewardText").text);
+        Assert.Equal(cash + 30, StaticVariables.Instance.GetCoins);
+        Assert.Equal(30, StaticVariables.Instance.BestScore);
         Assert.Equal(7, GameDataHandler.Instance.GameData.UnlockedLevel);
         Assert.Contains(UnityEngine.Analytics.Analytics.Events, e => e.name == "Level_Completed");
 
         LevelComplete.Instance.DoubleRewardClick();
         Run(2); // the video, and the level-complete interstitial after its delay
-        Assert.Equal(cash + 120, StaticVariables.Instance.GetCoins);
+        Assert.Equal(cash + 60, StaticVariables.Instance.GetCoins);
         LevelComplete.Instance.DoubleRewardClick(); // once per level
         Run(2);
-        Assert.Equal(cash + 120, StaticVariables.Instance.GetCoins);
+        Assert.Equal(cash + 60, StaticVariables.Instance.GetCoins);
     }
 
     [Fact]

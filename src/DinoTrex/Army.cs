@@ -86,7 +86,7 @@ namespace DinoTrex
             if (!Player)
                 return;
 
-            if (navMeshAgent && !navMeshAgent.enabled)
+            if (!navMeshAgent || !navMeshAgent.enabled)
                 return;
 
             // An agent that has lost the mesh is disabled and re-enabled so it can reattach, and
@@ -152,8 +152,9 @@ namespace DinoTrex
             if (ObjectPooler.Instance)
             {
                 bullet = ObjectPooler.Instance.GetPooledObject("HumanBullet");
-                if (bullet != null)
-                { bullet.SetActive(true); }
+                if (bullet == null)
+                { return; }
+                bullet.SetActive(true);
 
                 bullet.transform.position = GunTransform.transform.position;
                 bullet.transform.parent = null;
@@ -234,7 +235,7 @@ namespace DinoTrex
         {
             // Reapplies the tag removed on death, so a reused soldier can be hit again.
             gameObject.tag = "AIArmy";
-            navMeshAgent.enabled = true;
+            if (navMeshAgent) { navMeshAgent.enabled = true; }
 
             if (NavMesh.SamplePosition(transform.position, out closeHitPosition, 500f, 1))
             {
@@ -256,7 +257,7 @@ namespace DinoTrex
                 healthbar.SetActive(true);
             }
             DecreaseHealth(0);
-            navMeshAgent.enabled = true;
+            if (navMeshAgent) { navMeshAgent.enabled = true; }
         }
 
         private void ResetArmy()

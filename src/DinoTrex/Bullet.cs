@@ -95,8 +95,11 @@ namespace DinoTrex
                 }
                 // An impact effect is spawned even when the shot had no target.
                 impact = ObjectPooler.Instance.GetPooledObject("BulletImpact");
-                impact.transform.position = transform.position;
-                impact.SetActive(true);
+                if (impact != null)
+                {
+                    impact.transform.position = transform.position;
+                    impact.SetActive(true);
+                }
 
                 gameObject.SetActive(false);
             }

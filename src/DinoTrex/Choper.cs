@@ -81,7 +81,7 @@ namespace DinoTrex
                 return;
             if (!Player)
                 return;
-            if (!navMeshAgent.enabled)
+            if (!navMeshAgent || !navMeshAgent.enabled)
                 return;
             if (Blasted)
                 return;
@@ -136,13 +136,12 @@ namespace DinoTrex
                 return;
             }
 
-            // Damage that takes health to 0 or below does not destroy the helicopter; that needs
-            // one more hit.
+            // Damage that takes health to 0 or below destroys the helicopter.
             if (health > 0)
             {
                 health -= damage;
             }
-            else if (health <= 0)
+            if (health <= 0)
             {
                 BlastVehicle();
             }
@@ -159,8 +158,9 @@ namespace DinoTrex
             if (ObjectPooler.Instance)
             {
                 bullet = ObjectPooler.Instance.GetPooledObject("Bullet");
-                if (bullet != null)
-                { bullet.SetActive(true); }
+                if (bullet == null)
+                { return; }
+                bullet.SetActive(true);
 
                 bullet.transform.position = GetMusscleFlash();
                 bullet.transform.parent = null;
@@ -190,7 +190,7 @@ namespace DinoTrex
             // Blasted stops LateUpdate; the physics body drops with a small push, and the
             // helicopter is disabled after 5 seconds for reuse.
             Blasted = true;
-            navMeshAgent.enabled = false;
+            if (navMeshAgent) { navMeshAgent.enabled = false; }
 
             if (_rigidbody)
             {
@@ -218,8 +218,8 @@ namespace DinoTrex
         /// </summary>
         private void ResetVehicle()
         {
-            // Returns the pooled helicopter to its starting state: tag, health, kinematic body and
-            // agent.
+            // Returns the pooled helicopter to its starting state: tag, health, kinematic body,
+            // animator and agent.
             Blasted = false;
             gameObject.tag = "Choper";
             if (BlastParticles)
@@ -227,9 +227,13 @@ namespace DinoTrex
                 BlastParticles.SetActive(false);
             }
             health = 100;
-            _rigidbody.useGravity = false;
-            _rigidbody.isKinematic = true;
-            navMeshAgent.enabled = true;
+            if (_rigidbody)
+            {
+                _rigidbody.useGravity = false;
+                _rigidbody.isKinematic = true;
+            }
+            animator.enabled = true;
+            if (navMeshAgent) { navMeshAgent.enabled = true; }
             gameObject.SetActive(false);
         }
 
@@ -239,7 +243,7 @@ namespace DinoTrex
         /// </summary>
         private Vector3 GetMusscleFlash()
         {
-            for (int i = 0; i < GunTransforms.Length; i++)
+            for (int i = 0; i < MuzzelFlashs.Length; i++)
             {
                 MuzzelFlashs[i].gameObject.SetActive(false);
             }

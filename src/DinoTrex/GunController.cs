@@ -52,12 +52,11 @@ namespace DinoTrex
 
 
                     bullet = ObjectPooler.Instance.GetPooledObject("Bullet");
-                    if (bullet != null)
+                    if (bullet == null)
                     {
-                        bullet.SetActive(true);
+                        return;
                     }
-                    // The bullet is used after the null check; GetPooledObject returning null
-                    // throws here.
+                    bullet.SetActive(true);
                     bullet.transform.position = GetMusscleFlash();
                     bullet.transform.parent = null;
                     bullet.transform.LookAt(hit.point);

@@ -49,7 +49,7 @@ namespace DinoTrex
         {
             // Snaps the helicopter onto the nearest point of the walkable area (area mask 1)
             // within 500 units. If none is found, no NavMeshAgent is added, so navMeshAgent stays
-            // null and LateUpdate will throw when it reads navMeshAgent.enabled.
+            // null and the drone stays put.
             if (NavMesh.SamplePosition(transform.position, out closeHitPosition, 500, 1))
             {
                 transform.position = closeHitPosition.position;
@@ -171,7 +171,7 @@ namespace DinoTrex
             }
             // The agent is disabled in BlastVehicle, so a crashed helicopter stops aiming and
             // moving here.
-            if (!navMeshAgent.enabled)
+            if (!navMeshAgent || !navMeshAgent.enabled)
             {
                 return;
             }
@@ -230,13 +230,12 @@ namespace DinoTrex
                 return;
             }
             
-            // The hit that takes health to zero or below does not blast the vehicle. It blasts on
-            // the next accepted hit after that.
+            // The hit that takes health to zero or below blasts the vehicle.
             if (health > 0)                                                                             // health>0 ?
             {
                 health -= damage;                                                                       // Reduce Damage
             }
-            else if (health <= 0)                                                                       // health<=0 ?
+            if (health <= 0)                                                                       // health<=0 ?
             {
                 BlastVehicle();
             }
@@ -244,7 +243,7 @@ namespace DinoTrex
         
         private void BlastVehicle()
         {
-            navMeshAgent.enabled = false;
+            if (navMeshAgent) { navMeshAgent.enabled = false; }
             
             if (_rigidbody)
             {

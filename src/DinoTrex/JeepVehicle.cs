@@ -78,7 +78,7 @@ public class JeepVehicle : MonoBehaviour
         if (!GameManager.Instance.CanGamePlayResume) { return; }
         if (!Player) { return; }
         // The dino turns the agent off while it holds the jeep.
-        if (!navMeshAgent.enabled) { return; }
+        if (!navMeshAgent || !navMeshAgent.enabled) { return; }
         if (!navMeshAgent.isOnNavMesh) { return; }
         if (Blasted) { return; }
 
@@ -144,12 +144,12 @@ public class JeepVehicle : MonoBehaviour
             Debug.Log("Need Bigger Dinosaur");
             return;
         }
-        // The blast happens on the hit after health reaches zero.
+        // The blast happens on the hit that takes health to zero.
         if (health > 0)
         {
             health -= damage;
         }
-        else if (health <= 0 && !Blasted)
+        if (health <= 0 && !Blasted)
         {
             BlastVehicle(true);
         }
@@ -163,7 +163,7 @@ public class JeepVehicle : MonoBehaviour
     {
         if (Blasted) { return; }
         Blasted = true;
-        navMeshAgent.enabled = false;
+        if (navMeshAgent) { navMeshAgent.enabled = false; }
         if (_rigidbody)
         {
             _rigidbody.useGravity = true;
@@ -194,10 +194,13 @@ public class JeepVehicle : MonoBehaviour
 
         if (BlastParticles) { BlastParticles.SetActive(false); }
         health = 100;
-        _rigidbody.useGravity = false;
-        _rigidbody.isKinematic = true;
+        if (_rigidbody)
+        {
+            _rigidbody.useGravity = false;
+            _rigidbody.isKinematic = true;
+        }
         transform.rotation = Quaternion.identity;
-        navMeshAgent.enabled = true;
+        if (navMeshAgent) { navMeshAgent.enabled = true; }
 
         this.gameObject.SetActive(false);
     }

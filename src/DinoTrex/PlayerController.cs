@@ -215,13 +215,13 @@ namespace DinoTrex
 
         /// <summary>
         /// Cameras and UI are restored before the null check, so the view returns even if the
-        /// object was lost during the wait.
+        /// object was lost during the wait; the UI stays hidden once the dinosaur has died.
         /// </summary>
         void ThrowObjectWithForce()
         {
             gameManager.handyCam.cam.enabled = false;
             CameraController.Instance.Cam.enabled = true;
-            gameManager._UIHandler.GamePlayCanvas(true);
+            gameManager._UIHandler.GamePlayCanvas(!isDead);
 
             if (_ObjectCrash && _ObjectCrash.Object)
             {
@@ -350,7 +350,7 @@ namespace DinoTrex
         {
             CameraController.Instance.Cam.enabled = true;
             gameManager.handyCam.cam.enabled = false;
-            gameManager._UIHandler.GamePlayCanvas(true);
+            gameManager._UIHandler.GamePlayCanvas(!isDead);
             if (_ObjectCrash.Object && _ObjectCrash.Object.GetComponent<AIController>())
             {
                 _ObjectCrash.Object.transform.parent = null;
@@ -363,7 +363,7 @@ namespace DinoTrex
                 AIscriptRef = null;
                 DinoEating = false;
             }
-            if (_Army)
+            if (_Army && _ObjectCrash.Object)
             {
                 _ObjectCrash.Object.transform.parent = null;
 
@@ -386,13 +386,13 @@ namespace DinoTrex
         }
 
         /// <summary>
-        /// The trigger fires even with nothing in reach. The building animation runs only when an
-        /// object is held, and that object must carry Buliding.
+        /// The trigger fires even with nothing in reach. The building animation runs only when the
+        /// held object carries Buliding.
         /// </summary>
         public void CrashBuilding()
         {
             _animator.SetTrigger("BuildingCrash");
-            if (_ObjectCrash.Object)
+            if (_ObjectCrash.Object && _ObjectCrash.Object.GetComponent<Buliding>())
             {
                 _ObjectCrash.Object.GetComponent<Buliding>().PlayAnim();
             }
@@ -626,10 +626,12 @@ namespace DinoTrex
         }
 
         /// <summary>
-        /// Needs DinoAudioSource. Every Invoke of this method is made only when it is assigned.
+        /// Needs DinoAudioSource. Every Invoke of this method is made only when it is assigned. Once
+        /// dead, a pending call leaves the dying roar playing.
         /// </summary>
         public void PlayDinoIdleLoop()
         {
+            if (isDead) { return; }
             DinoAudioSource.clip = DinoIdleSound;
             DinoAudioSource.loop = true;
             DinoAudioSource.Play();

@@ -41,8 +41,8 @@ public class TankVehicle : MonoBehaviour
     void Awake()
     {
 
-        // Search radius 500 with area mask 1; without a hit no agent is added and LateUpdate
-        // cannot run its agent checks.
+        // Search radius 500 with area mask 1; without a hit no agent is added and the tank stands
+        // still.
         if (NavMesh.SamplePosition(transform.position, out closeHitPosition, 500f, 1))
         {
             transform.position = closeHitPosition.position;
@@ -89,7 +89,7 @@ public class TankVehicle : MonoBehaviour
     {
         if (!GameManager.Instance.CanGamePlayResume) { return; }
         if (!Player) { return; }
-        if (!navMeshAgent.enabled) { return; }
+        if (!navMeshAgent || !navMeshAgent.enabled) { return; }
         if (!navMeshAgent.isOnNavMesh) { return; }
         if (Blasted) { return; }
 
@@ -138,10 +138,11 @@ public class TankVehicle : MonoBehaviour
         if (ObjectPooler.Instance)
         {
             bullet = ObjectPooler.Instance.GetPooledObject("Bullet");
-            if (bullet != null)
+            if (bullet == null)
             {
-                bullet.SetActive(true);
+                return;
             }
+            bullet.SetActive(true);
             bullet.transform.position = ShootPivot.position;
             bullet.transform.parent = null;
             // Aims at the previous shot's raycast point; the new raycast below overrides the
@@ -174,13 +175,12 @@ public class TankVehicle : MonoBehaviour
             Debug.Log("Need Bigger Dinosaur");
             return;
         }
-        // The blast happens on the hit after health reaches zero, not on the hit that takes it to
-        // zero.
+        // The blast happens on the hit that takes health to zero.
         if (health > 0)
         {
             health -= damage;
         }
-        else if (health <= 0 && !Blasted)
+        if (health <= 0 && !Blasted)
         {
             BlastVehicle();
         }
@@ -189,7 +189,7 @@ public class TankVehicle : MonoBehaviour
     void BlastVehicle()
     {
         Blasted = true;
-        navMeshAgent.enabled = false;
+        if (navMeshAgent) { navMeshAgent.enabled = false; }
         if (_rigidbody)
         {
             _rigidbody.useGravity = true;
@@ -221,9 +221,12 @@ public class TankVehicle : MonoBehaviour
         if (BlastParticles) { BlastParticles.SetActive(false); }
         if (TankMesh) { TankMesh.SetActive(true); }
         health = 100;
-        _rigidbody.useGravity = false;
-        _rigidbody.isKinematic = true;
-        navMeshAgent.enabled = true;
+        if (_rigidbody)
+        {
+            _rigidbody.useGravity = false;
+            _rigidbody.isKinematic = true;
+        }
+        if (navMeshAgent) { navMeshAgent.enabled = true; }
 
         this.gameObject.SetActive(false);
     }

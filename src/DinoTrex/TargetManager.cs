@@ -103,7 +103,7 @@ public class TargetManager : MonoBehaviour
                         StartCoroutine(InstantiateAIVehicle(targetDetails.targetType));
                     }
                 }
-                else if (StaticVariables.Instance.SelectedLevel == 16)
+                else if (StaticVariables.Instance.SelectedLevel > 16)
                 {
                     for (int i = 0; i < targetDetails.maxActiveCount; i++)
                     {
@@ -173,7 +173,8 @@ public class TargetManager : MonoBehaviour
             missionPanal = MissionPanal.Instance;
         }
 
-        // Score is awarded each time a panel update runs, including the initial setup call.
+        // Score is awarded for each kill; the initial setup call has none collected yet.
+        if (targetDetails.collectedCount > 0)
         switch (targetDetails.targetType)
         {
             case LevelManager.TargetTypes.Vehicles: StaticVariables.Instance.Score += 10; break;

@@ -25,12 +25,12 @@ namespace DinoTrex
 
         public void CheckVehicleHealth(float damage)
         {
-            // The blast happens on the hit after health reaches zero.
+            // The blast happens on the hit that takes health to zero.
             if (health > 0)
             {
                 health -= damage;
             }
-            else if (!Blasted)
+            if (health <= 0 && !Blasted)
             {
                 BlastVehicle(true);
             }

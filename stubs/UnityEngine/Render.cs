@@ -6,7 +6,8 @@ namespace UnityEngine
 {
     public enum HumanBodyBones { Head = 10 }
     public enum AvatarIKGoal { LeftHand = 2, RightHand = 3 }
-    public struct AnimatorClipInfo { }
+    public struct AnimatorClipInfo { public AnimationClip clip; }
+    public class AnimationClip { public float length; }
 
     /// <summary>No controller runs here: parameters keep what was set, and triggers stay set.</summary>
     public class Animator : Behaviour
@@ -19,8 +20,10 @@ namespace UnityEngine
         public bool IsTriggerSet(string name) => triggers.Contains(name);
         public void SetFloat(string name, float value) => floats[name] = value;
         public float GetFloat(string name) => floats.TryGetValue(name, out var value) ? value : 0f;
-        /// <summary>No controller, so no clip plays on any layer.</summary>
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) => new AnimatorClipInfo[0];
+        /// <summary>Stand-in only: the clip that the controller's current state would play; none when unset.</summary>
+        public AnimationClip CurrentClip;
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
+            CurrentClip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = CurrentClip } };
 
         /// <summary>The rig's bone: the child transform named as the bone (e.g. "Head"), or null.</summary>
         public Transform GetBoneTransform(HumanBodyBones humanBoneId) =>

@@ -239,7 +239,7 @@ namespace DinoTrex.AI
 
                     // The delay uses the clip that is current now, which may still be the pre-fall
                     // clip.
-                    Invoke("OnCrawlBack", m_animator.GetCurrentAnimatorClipInfo(0).Length + 1f);
+                    Invoke("OnCrawlBack", m_animator.GetCurrentAnimatorClipInfo(0)[0].clip.length + 1f);
                     Invoke("LookAtTargetWithDelay", 7f);
                 }
                 else
@@ -383,6 +383,8 @@ namespace DinoTrex.AI
 
             health = 100;
             isDead = false;
+            if (healthbar) { healthbar.SetActive(true); }
+            DecreaseHealth(0);
             DinoEating = false;
             m_animator.enabled = true;
             gameObject.SetActive(false);

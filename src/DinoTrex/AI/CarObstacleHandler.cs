@@ -8,6 +8,7 @@ namespace DinoTrex.AI
     public class CarObstacleHandler : MonoBehaviour
     {
         AICarController m_aicarcontroller;
+        int obstacles;
 
         private void Awake()
         {
@@ -30,6 +31,7 @@ namespace DinoTrex.AI
                 return;
             }
 
+            obstacles++;
             m_aicarcontroller.brake = true;
         }
 
@@ -49,9 +51,14 @@ namespace DinoTrex.AI
             {
                 return;
             }
-            // Any non-ignored collider leaving releases the brake, even if others are still
-            // inside.
-            m_aicarcontroller.brake = false;
+            // The brake is released when the last obstacle inside has left.
+            obstacles--;
+            m_aicarcontroller.brake = obstacles > 0;
+        }
+
+        private void OnDisable()
+        {
+            obstacles = 0;
         }
     }
 }
