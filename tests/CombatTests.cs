@@ -273,7 +273,6 @@ public class CombatTests : WorldTest
         pool.ItemsToPool = items;
         Object.Destroy(stray);
 
-        int hits = 4;
         if (type != TargetTypes.Armys)
         {
             Allow(p, type, false);
@@ -281,7 +280,7 @@ public class CombatTests : WorldTest
             Assert.Equal(100f, (float)script.health); // "Need Bigger Dinosaur"
             Allow(p, type, true);
         }
-        for (int i = 1; i < hits; i++) Shoot(enemy);
+        for (int i = 1; i < 4; i++) Shoot(enemy);
         Assert.Equal("0/2", Label("TargetCount" + (int)type).text);
         Shoot(enemy);
         Assert.Equal("1/2", Label("TargetCount" + (int)type).text);
