@@ -104,7 +104,7 @@ public class DailyBonusPage : MonoBehaviour
     /// Only the button at index stays claimable; index must be within ClaimButtons or the access
     /// throws.
     /// </summary>
-    void SetCliamButton(int index)
+    void SetClaimButton(int index)
     {
         for (int i = 0; i < ClaimButtons.Length; i++)
         {
@@ -163,7 +163,7 @@ public class DailyBonusPage : MonoBehaviour
             if (_time.Days >= 1)
             {
                 GameDataHandler.Instance.GameData.DailyBonusDayCount = 6;
-                SetCliamButton(5);
+                SetClaimButton(5);
                 openThis = true;
                 return;
             }
@@ -175,7 +175,7 @@ public class DailyBonusPage : MonoBehaviour
         if (_time.Minutes == 0 && _time.Seconds == 0 && _time.Hours == 0 && _time.Days == 0)
         {
             GameDataHandler.Instance.GameData.DailyBonusDayCount = 1;
-            SetCliamButton(0);
+            SetClaimButton(0);
             openThis = true;
         }
         else if (_time.Days >= 1)
@@ -185,7 +185,7 @@ public class DailyBonusPage : MonoBehaviour
             int index = GameDataHandler.Instance.GameData.DailyBonusDayCount;
             Debug.Log("Day Index" + index);
             GameDataHandler.Instance.GameData.DailyBonusDayCount = index + 1;
-            SetCliamButton(index);
+            SetClaimButton(index);
             openThis = true;
         }
         else

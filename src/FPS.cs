@@ -16,8 +16,8 @@ public class FPS : MonoBehaviour
         // Font height is 4% of screen height, e.g. 40 px on a 1000 px screen.
         style.fontSize = h * 4 / 100;
         style.normal.textColor = Color.white;
-        float msec = Time.frameCount / Time.time;
-        string text = string.Format("{0:0} fps", msec);
+        float fps = Time.frameCount / Time.time;
+        string text = string.Format("{0:0} fps", fps);
         GUI.Label(rect, text, style);
     }
 }

@@ -49,7 +49,7 @@ public class VungleAdHandler : MonoBehaviour
         Vungle.loadAd(placementID);
     }
 
-    private void adPlayableEvent(string placemnetID, bool playable)
+    private void adPlayableEvent(string placementID, bool playable)
     {
         Vungle.adPlayableEvent -= adPlayableEvent;
     }

@@ -162,20 +162,20 @@ namespace DinoTrex
                 // below.
                 bullet.transform.LookAt(hit.point);
 
-                Bullet Getbullet = bullet.GetComponent<Bullet>();
-                if (Getbullet != null)
+                Bullet bulletComponent = bullet.GetComponent<Bullet>();
+                if (bulletComponent != null)
                 {
                     // The bullet only gets a target and damage when the gun's forward ray hits
                     // something.
                     if (Physics.Raycast(GunTransform.position, GunTransform.TransformDirection(Vector3.forward), out hit, Mathf.Infinity))
                     {
                         Debug.DrawRay(GunTransform.position, GunTransform.TransformDirection(Vector3.forward) * hit.distance, Color.yellow);
-                        Getbullet.hitPoint = hit;
+                        bulletComponent.hitPoint = hit;
                         // Soldier bullets do 4 damage to the player, which overrides the bullet's
                         // default of 10.
-                        Getbullet.PlayerHealthDamagevalue = 4;
-                        Getbullet.transform.LookAt(hit.point);
-                        Getbullet.Direction = hit.point;
+                        bulletComponent.PlayerHealthDamagevalue = 4;
+                        bulletComponent.transform.LookAt(hit.point);
+                        bulletComponent.Direction = hit.point;
                     }
                 }
                 bullet = null;

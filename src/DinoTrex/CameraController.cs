@@ -50,8 +50,8 @@ namespace DinoTrex
         public float MinRot;
         public float MaxRot;
         private Vector3 MousePosition;
-        private int joyStickTouchFingureId = -1;
-        private int dragFingureId = -1;
+        private int joyStickTouchFingerId = -1;
+        private int dragFingerId = -1;
         private bool isTouch;
         [HideInInspector]
         public Vector2 touchValue;
@@ -142,37 +142,37 @@ namespace DinoTrex
                 {
 
                     // A finger that has become the joystick finger can no longer drag the camera.
-                    if (dragFingureId == joyStickTouchFingureId)
-                        dragFingureId = -1;
+                    if (dragFingerId == joyStickTouchFingerId)
+                        dragFingerId = -1;
 
                     // Touches that start over UI are treated as the joystick finger and do not
                     // rotate the camera.
                     if (EventSystem.current.IsPointerOverGameObject(touches[i].fingerId))
                     {
-                        joyStickTouchFingureId = touches[i].fingerId;
+                        joyStickTouchFingerId = touches[i].fingerId;
 
                     }
-                    else if (joyStickTouchFingureId != touches[i].fingerId)
+                    else if (joyStickTouchFingerId != touches[i].fingerId)
                     {
                         // Only the first non-UI finger becomes the drag finger; more fingers are
                         // ignored until it lifts.
-                        if (dragFingureId == -1)
+                        if (dragFingerId == -1)
                         {
-                            dragFingureId = touches[i].fingerId;
+                            dragFingerId = touches[i].fingerId;
                             MousePosition = touches[i].position;
                         }
 
                     }
 
-                    if (touches[i].fingerId == joyStickTouchFingureId)
+                    if (touches[i].fingerId == joyStickTouchFingerId)
                     {
                         if (touches[i].phase == TouchPhase.Ended || touches[i].phase == TouchPhase.Canceled)
                         {
-                            joyStickTouchFingureId = -1;
+                            joyStickTouchFingerId = -1;
                         }
 
                     }
-                    else if (touches[i].fingerId == dragFingureId)
+                    else if (touches[i].fingerId == dragFingerId)
                     {
                         switch (touches[i].phase)
                         {
@@ -194,12 +194,12 @@ namespace DinoTrex
                             case TouchPhase.Ended:
                                 touchValue.y = 0;
                                 touchValue.x = 0;
-                                dragFingureId = -1;
+                                dragFingerId = -1;
                                 break;
                             case TouchPhase.Canceled:
                                 touchValue.y = 0;
                                 touchValue.x = 0;
-                                dragFingureId = -1;
+                                dragFingerId = -1;
                                 break;
                         }
 

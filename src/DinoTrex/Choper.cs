@@ -162,20 +162,20 @@ namespace DinoTrex
                 { return; }
                 bullet.SetActive(true);
 
-                bullet.transform.position = GetMusscleFlash();
+                bullet.transform.position = GetMuzzleFlash();
                 bullet.transform.parent = null;
                 bullet.transform.LookAt(hit.point);
 
-                Bullet Getbullet = bullet.GetComponent<Bullet>();
-                if (Getbullet != null)
+                Bullet bulletComponent = bullet.GetComponent<Bullet>();
+                if (bulletComponent != null)
                 {
                     if (Physics.Raycast(Turret.position, Turret.TransformDirection(Vector3.forward), out hit, Mathf.Infinity))
                     {
-                        Getbullet.hitPoint = hit;
+                        bulletComponent.hitPoint = hit;
                         // Helicopter bullets do 14 damage to the player.
-                        Getbullet.PlayerHealthDamagevalue = 14;
-                        Getbullet.transform.LookAt(hit.point);
-                        Getbullet.Direction = hit.point;
+                        bulletComponent.PlayerHealthDamagevalue = 14;
+                        bulletComponent.transform.LookAt(hit.point);
+                        bulletComponent.Direction = hit.point;
                     }
                 }
                 bullet = null;
@@ -241,7 +241,7 @@ namespace DinoTrex
         /// Alternates between muzzle flashes 0 and 1 and returns the active one's position as the
         /// bullet spawn point; it needs at least two MuzzelFlashs.
         /// </summary>
-        private Vector3 GetMusscleFlash()
+        private Vector3 GetMuzzleFlash()
         {
             for (int i = 0; i < MuzzelFlashs.Length; i++)
             {

@@ -57,7 +57,7 @@ namespace DinoTrex
                         return;
                     }
                     bullet.SetActive(true);
-                    bullet.transform.position = GetMusscleFlash();
+                    bullet.transform.position = GetMuzzleFlash();
                     bullet.transform.parent = null;
                     bullet.transform.LookAt(hit.point);
                     Bullet _bullet = bullet.GetComponent<Bullet>();
@@ -81,7 +81,7 @@ namespace DinoTrex
         /// Toggles count between 0 and 1, so MuzzelFlashs needs at least two entries; only the
         /// chosen flash stays active.
         /// </summary>
-        Vector3 GetMusscleFlash()
+        Vector3 GetMuzzleFlash()
         {
             for (int i = 0; i < MuzzelFlashs.Length; i++)
             {

@@ -111,12 +111,12 @@ namespace DinoTrex
                 {
                     // The int overload of Random.Range excludes the upper bound, so the index
                     // stays inside the array. The array needs at least one clip.
-                    int randonIndex = Random.Range(0, DinoCarCrashingSounds.Length);
+                    int randomIndex = Random.Range(0, DinoCarCrashingSounds.Length);
                     DinoAudioSource.Stop();
-                    DinoAudioSource.clip = DinoCarCrashingSounds[randonIndex];
+                    DinoAudioSource.clip = DinoCarCrashingSounds[randomIndex];
                     DinoAudioSource.loop = false;
                     DinoAudioSource.Play();
-                    Invoke("PlayDinoIdleLoop", DinoCarCrashingSounds[randonIndex].length);
+                    Invoke("PlayDinoIdleLoop", DinoCarCrashingSounds[randomIndex].length);
                 }
 
                 Invoke("ResetCarCrashObject", 0.65f);
@@ -613,15 +613,15 @@ namespace DinoTrex
         }
 
 
-        int IdleDelay;
+        int roarIndex;
         public void PlayDinoIntialSound()
         {
             if (DinoAudioSource)
             {
-                IdleDelay = Random.Range(0, IntialDinosRoars.Length);
-                DinoAudioSource.clip = IntialDinosRoars[IdleDelay];
+                roarIndex = Random.Range(0, IntialDinosRoars.Length);
+                DinoAudioSource.clip = IntialDinosRoars[roarIndex];
                 DinoAudioSource.Play();
-                Invoke("PlayDinoIdleLoop", IntialDinosRoars[IdleDelay].length);
+                Invoke("PlayDinoIdleLoop", IntialDinosRoars[roarIndex].length);
             }
         }
 
@@ -644,8 +644,8 @@ namespace DinoTrex
         {
             if (DinoAudioSource)
             {
-                IdleDelay = Random.Range(0, IntialDinosRoars.Length);
-                DinoAudioSource.clip = IntialDinosRoars[IdleDelay];
+                roarIndex = Random.Range(0, IntialDinosRoars.Length);
+                DinoAudioSource.clip = IntialDinosRoars[roarIndex];
                 DinoAudioSource.loop = false;
                 DinoAudioSource.Play();
             }

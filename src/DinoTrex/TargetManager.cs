@@ -36,7 +36,7 @@ public class TargetManager : MonoBehaviour
     int[] Medium = new int[] { 2, 3, 4 };
     int[] Hard = new int[] { 2, 3, 4, 5 };
 
-    int spwanIndex;
+    int spawnIndex;
 
     public List<List<GameObject>> AllAIPrefabs = new List<List<GameObject>>();
     bool waitForit;
@@ -154,8 +154,8 @@ public class TargetManager : MonoBehaviour
 
         tempEnemyObject = InstantiateAIPrefabs((int)vehicleType);
         tempEnemyObject.SetActive(true);
-        spwanIndex = UnityEngine.Random.Range(0, SpawnPoints.Length);
-        tempEnemyObject.transform.position = SpawnPoints[spwanIndex].position;
+        spawnIndex = UnityEngine.Random.Range(0, SpawnPoints.Length);
+        tempEnemyObject.transform.position = SpawnPoints[spawnIndex].position;
 
         // Counts against the type actually spawned; types not in allTargets are not tracked.
         int index = allTargets.FindIndex(x => x.targetType == vehicleType);

@@ -157,22 +157,22 @@ namespace DinoTrex.AI
 
         /// <summary>
         /// Samples a quadratic Bezier curve at t = 0.2, 0.4, 0.6, 0.8 and 1.0, returning 5 points;
-        /// the start point at t = 0 is left out and the last point equals dummyEnd.
+        /// the start point at t = 0 is left out and the last point is end itself.
         /// </summary>
-        public Vector3[] FindParabolaPath(Vector3 dummyStart, Vector3 dummyMiddle, Vector3 dummyEnd)
+        public Vector3[] FindParabolaPath(Vector3 start, Vector3 middle, Vector3 end)
         {
             // Calculate quadratic bezier path
 
-            List<Vector3> dummyPath = new List<Vector3>();
+            List<Vector3> path = new List<Vector3>();
             for (int j = 1; j <= 5; j++)
             {
                 float t = j * 0.2f;
-                Vector3 d = Mathf.Pow(1 - t, 2) * dummyStart + 2 * (1 - t) * t * dummyMiddle + Mathf.Pow(t, 2) * dummyEnd;
-                dummyPath.Add(d);
+                Vector3 d = Mathf.Pow(1 - t, 2) * start + 2 * (1 - t) * t * middle + Mathf.Pow(t, 2) * end;
+                path.Add(d);
 
             }
 
-            return dummyPath.ToArray();
+            return path.ToArray();
         }
 
     }
