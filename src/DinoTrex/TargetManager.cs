@@ -29,12 +29,11 @@ public class TargetManager : MonoBehaviour
     List<TargetDetails> allTargets = new List<TargetDetails>();
 
     /// <summary>
-    /// Values are cast to TargetTypes, so they must stay valid enum values whose prefabs exist in
-    /// AIVehicles.
+    /// Each type's prefab must exist in AIVehicles.
     /// </summary>
-    int[] Easy = new int[] { 2, 3 };
-    int[] Medium = new int[] { 2, 3, 4 };
-    int[] Hard = new int[] { 2, 3, 4, 5 };
+    LevelManager.TargetTypes[] Easy = new LevelManager.TargetTypes[] { LevelManager.TargetTypes.Armys, LevelManager.TargetTypes.Jeeps };
+    LevelManager.TargetTypes[] Medium = new LevelManager.TargetTypes[] { LevelManager.TargetTypes.Armys, LevelManager.TargetTypes.Jeeps, LevelManager.TargetTypes.Tanks };
+    LevelManager.TargetTypes[] Hard = new LevelManager.TargetTypes[] { LevelManager.TargetTypes.Armys, LevelManager.TargetTypes.Jeeps, LevelManager.TargetTypes.Tanks, LevelManager.TargetTypes.Drone };
 
     int spawnIndex;
 
@@ -91,7 +90,7 @@ public class TargetManager : MonoBehaviour
                     {
                         // Survival mode overwrites targetType with a random enemy type, so the
                         // stored entry no longer reads as SurvivalTask.
-                        targetDetails.targetType = (LevelManager.TargetTypes)Easy[UnityEngine.Random.Range(0, Easy.Length)];
+                        targetDetails.targetType = Easy[UnityEngine.Random.Range(0, Easy.Length)];
                         StartCoroutine(InstantiateAIVehicle(targetDetails.targetType));
                     }
                 }
@@ -99,7 +98,7 @@ public class TargetManager : MonoBehaviour
                 {
                     for (int i = 0; i < targetDetails.maxActiveCount; i++)
                     {
-                        targetDetails.targetType = (LevelManager.TargetTypes)Medium[UnityEngine.Random.Range(0, Medium.Length)];
+                        targetDetails.targetType = Medium[UnityEngine.Random.Range(0, Medium.Length)];
                         StartCoroutine(InstantiateAIVehicle(targetDetails.targetType));
                     }
                 }
@@ -107,7 +106,7 @@ public class TargetManager : MonoBehaviour
                 {
                     for (int i = 0; i < targetDetails.maxActiveCount; i++)
                     {
-                        targetDetails.targetType = (LevelManager.TargetTypes)Hard[UnityEngine.Random.Range(0, Hard.Length)];
+                        targetDetails.targetType = Hard[UnityEngine.Random.Range(0, Hard.Length)];
                         StartCoroutine(InstantiateAIVehicle(targetDetails.targetType));
                     }
                 }
