@@ -128,17 +128,13 @@ public class DailyBonusPage : MonoBehaviour
     /// </summary>
     public System.TimeSpan GetFromLastTimer()
     {
-        string _inter = "n";
-
-
         System.TimeSpan diff = new System.TimeSpan();
 
         if (GameDataHandler.Instance.GameData.DailyBonusTime != string.Empty)
         {
             Debug.Log(GameDataHandler.Instance.GameData.DailyBonusTime + " :: Time");
-            _inter = GameDataHandler.Instance.GameData.DailyBonusTime;
             // Parsed with the current culture, matching how StartTimer wrote it with ToString.
-            System.DateTime oldDate = System.DateTime.Parse(_inter);
+            System.DateTime oldDate = System.DateTime.Parse(GameDataHandler.Instance.GameData.DailyBonusTime);
             diff = System.DateTime.Now - oldDate;
 
         }

@@ -56,8 +56,7 @@ public class SoundManager : MonoBehaviour {
     /// </summary>
     void SelectAmbience()
     {
-        string SceneName = string.Empty;
-        SceneName = StaticVariables.Instance.ReturnGamePlayScene;
+        string SceneName = StaticVariables.Instance.ReturnGamePlayScene;
         if (SceneName.Contains(SceneNames.CityLevels))
         {
             CityThemeAmbience.Play();

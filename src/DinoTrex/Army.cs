@@ -198,7 +198,7 @@ namespace DinoTrex
                 localScale = healthbar.transform.localScale;
                 // The health bar width follows health / 100, e.g. 75 health gives 0.75; this runs
                 // before the clamp, so it can go briefly negative.
-                localScale.x = (float.Parse((health).ToString()) / 100.0f);
+                localScale.x = health / 100.0f;
                 healthbar.transform.localScale = localScale;
             }
 

@@ -35,7 +35,6 @@ namespace DinoTrex
         private Vector3 PlayerLookAtPosition;
         private GameObject bullet;
         private RaycastHit hit;
-        private Vector3 pos;
         int count = 0;
 
         private void Awake()
@@ -257,8 +256,7 @@ namespace DinoTrex
                 count = 0;
             }
             MuzzelFlashs[count].gameObject.SetActive(true);
-            pos = MuzzelFlashs[count].transform.position;
-            return pos;
+            return MuzzelFlashs[count].transform.position;
         }
     }
 }

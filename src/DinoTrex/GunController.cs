@@ -17,7 +17,6 @@ namespace DinoTrex
         Vector3 gunRotation;
         GameObject bullet;
         int count;
-        Vector3 pos;
         [SerializeField]
         float EnemyDamage = 5f;
         void Awake()
@@ -94,8 +93,7 @@ namespace DinoTrex
                 count = 0;
 
             MuzzelFlashs[count].gameObject.SetActive(true);
-            pos = MuzzelFlashs[count].transform.position;
-            return pos;
+            return MuzzelFlashs[count].transform.position;
         }
     }
 }

@@ -339,7 +339,7 @@ namespace DinoTrex.AI
             if (healthbar)
             {
                 localScale = healthbar.transform.localScale;
-                localScale.x = float.Parse(health.ToString()) / 100f;
+                localScale.x = health / 100f;
                 healthbar.transform.localScale = localScale;
             }
             // Health is clamped at zero so the death check below is exact.

@@ -49,13 +49,9 @@ namespace DinoTrex.AI
         public Vector3 TransformPointInTargetDirection()
         {
             // The point is 5 units from this waypoint along the direction to its target.
-            Vector3 offsetPosition = Vector3.zero;
-
             Vector3 movingDirection = (_targetTransform.position - transform.position).normalized;
 
-            offsetPosition = transform.position + movingDirection * 5f;
-
-            return offsetPosition;
+            return transform.position + movingDirection * 5f;
         }
     }
 }
