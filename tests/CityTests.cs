@@ -10,10 +10,10 @@ using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 using static UnityEngine.EngineHost;
 
-/// <summary>Issue 7, city life.</summary>
+/// <summary>City life.</summary>
 public class CityTests : WorldTest
 {
-    [Fact] // job 1
+    [Fact]
     public void PeopleSpawnAroundThePlayerWalkTheirWaypointsAndGoBackToThePool()
     {
         var player = City(V(0, 0, -45), new[] { Person("Man"), Person("Woman") });
@@ -47,7 +47,7 @@ public class CityTests : WorldTest
         Assert.All(Active<AIController>(), p => Assert.Contains(points, w => At(w, p)));
     }
 
-    [Fact] // job 2, people
+    [Fact] // people
     public void APersonNearThePlayerScreamsRunsAwayThroughAWaypoint40UnitsOffAndWalksOn()
     {
         Random.InitState(3); // a seed on which the person does not fall
@@ -72,7 +72,7 @@ public class CityTests : WorldTest
         Assert.Equal(1f, man.Animator.GetFloat("MoveSpeed"));
     }
 
-    [Fact] // jobs 1 and 2: a person pooled while fleeing comes back without its detour
+    [Fact] // a person pooled while fleeing comes back without its detour
     public void APersonPooledWhileFleeingWalksItsWaypointsAgain()
     {
         Random.InitState(3); // a seed on which the person does not fall
@@ -89,7 +89,7 @@ public class CityTests : WorldTest
         Assert.Same(target.GetComponent<AIWayPoint>().TargetTransform, Active<AIController>().Single().targetTransform);
     }
 
-    [Fact] // job 2, police
+    [Fact] // police
     public void APoliceOfficerInRangeStopsAndShootsThePlayerAndWalksOnWhenThePlayerLeaves()
     {
         var player = City(V(10, 0, 0), None, new[] { Person("Officer", police: true) });
@@ -114,7 +114,7 @@ public class CityTests : WorldTest
         Near(at + (target.position - at).normalized * 3f, officer.transform.position, 0.1f);
     }
 
-    [Fact] // job 3
+    [Fact]
     public void APersonMeetingAnObstacleGoesRoundThroughTheFirstFreeDirection()
     {
         City(V(0, 0, -40), new[] { Person("Man") });
@@ -134,7 +134,7 @@ public class CityTests : WorldTest
         Near(at + (target.position - at).normalized * 3f, man.transform.position, 0.1f);
     }
 
-    [Fact] // job 4
+    [Fact]
     public void CarsSpawnDriveTheirWaypointsTakeTheCurvesBrakeForObstaclesAndGoBackToThePool()
     {
         var player = City(V(30, 0, 30), None, null, new[] { Car("Taxi"), Car("Van") });
@@ -184,7 +184,7 @@ public class CityTests : WorldTest
         Assert.Empty(Active<AICarController>());
     }
 
-    [Fact] // job 5
+    [Fact]
     public void TheCarDrivesItsMotorWheelsAndPutsTheWheelMeshesWhereTheCollidersAre()
     {
         var car = new GameObject("Car");
@@ -216,7 +216,7 @@ public class CityTests : WorldTest
         Assert.Equal(250f, rear.wheelCollider.brakeTorque);
     }
 
-    [Fact] // job 6
+    [Fact]
     public void TheCameraEasesInFrontOfItsTargetAndTheFrameRateLabelsShow()
     {
         var target = new GameObject("Dino").transform;
@@ -239,7 +239,7 @@ public class CityTests : WorldTest
         Near(V(15, 5, 0), cam.transform.position, 0.01f);
     }
 
-    [Fact] // job 2, the fall
+    [Fact] // the fall
     public void AFallenPersonLiesStillCrawlsAwayForThreeSecondsAndFleesAtSevenSeconds()
     {
         Random.InitState(0); // a seed on which the person falls
@@ -259,7 +259,7 @@ public class CityTests : WorldTest
         Assert.True(man.transform.position.x < crawled.x - 1);
     }
 
-    [Fact] // job 2, an empty bullet pool
+    [Fact] // an empty bullet pool
     public void AnOfficerWithNoBulletLeftInThePoolHoldsFire()
     {
         var player = City(V(10, 0, 0), None, new[] { Person("Officer", police: true) });
@@ -270,7 +270,7 @@ public class CityTests : WorldTest
         Assert.Equal(100f, player.Health);
     }
 
-    [Fact] // job 3: other people are no obstacle; with every direction blocked the person stays stopped
+    [Fact] // other people are no obstacle; with every direction blocked the person stays stopped
     public void APersonWalksThroughOtherPeopleButStaysStoppedWhereEveryWayIsBlocked()
     {
         City(V(0, 0, -40), new[] { Person("Man") });
@@ -291,7 +291,7 @@ public class CityTests : WorldTest
         Assert.Equal(at, man.transform.position);
     }
 
-    [Fact] // jobs 1 and 4: counts are capped by the waypoints and by the kinds in the pool
+    [Fact] // counts are capped by the waypoints and by the kinds in the pool
     public void SpawnCountsAreCappedByTheWaypointsAndTheKindsInThePool()
     {
         City(V(0, 0, -30), new[] { Person("Man"), Person("Woman"), Person("Kid") }, new[] { Person("Officer", police: true) }, new[] { Car("Taxi"), Car("Van") });
@@ -304,7 +304,7 @@ public class CityTests : WorldTest
         Assert.Single(Active<AICarController>());
     }
 
-    [Fact] // job 4: no brake for triggers or waypoint-layer colliders, no turn at another route's waypoint
+    [Fact] // no brake for triggers or waypoint-layer colliders, no turn at another route's waypoint
     public void ACarKeepsItsCourseThroughWhatIsNeitherItsWaypointNorAnObstacle()
     {
         City(V(-30, 0, 40), None, null, new[] { Car("Taxi") });

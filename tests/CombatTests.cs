@@ -5,7 +5,7 @@ using Xunit;
 using static DinoTrex.LevelManager;
 using static GameplayScene;
 
-/// <summary>Issue 6: the dino moves, grabs, eats, throws and shoots; enemies chase, shoot, take damage and blast.</summary>
+/// <summary>The dino moves, grabs, eats, throws and shoots; enemies chase, shoot, take damage and blast.</summary>
 public class CombatTests : WorldTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameplayScene;
 
-/// <summary>Issue 5: a level starts, counts its targets and time, and ends in the complete, resume or fail page.</summary>
+/// <summary>A level starts, counts its targets and time, and ends in the complete, resume or fail page.</summary>
 public class LevelTests : WorldTest
 {
     [Fact]

@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 4: menu screens, level selection, store, shop, daily bonus, dino selection and their routing.</summary>
+/// <summary>Menu screens, level selection, store, shop, daily bonus, dino selection and their routing.</summary>
 public class MenuTests : WorldTest
 {
     readonly List<string> loaded = new List<string>();
@@ -32,7 +32,7 @@ public class MenuTests : WorldTest
 
     static GameData Data => GameDataHandler.Instance.GameData;
 
-    [Fact] // job 1
+    [Fact]
     public void ScenesRouteThroughTheLoadingScene()
     {
         StartGame(online: false);
@@ -56,7 +56,7 @@ public class MenuTests : WorldTest
         Assert.Equal(new[] { "Loading", "Menu" }, Go(game.TutorialCompleteButtonClick));
     }
 
-    [Fact] // job 2
+    [Fact]
     public void UnlockedLevelsCanBePickedAndLockedOnesCannot()
     {
         StartGame(online: false);
@@ -70,7 +70,7 @@ public class MenuTests : WorldTest
         Assert.Equal(4, StaticVariables.Instance.SelectedLevel);
     }
 
-    [Fact] // job 3
+    [Fact]
     public void StorePageShowsPricesAndGreysOutWhatIsOwned()
     {
         GoOnline();
@@ -92,7 +92,7 @@ public class MenuTests : WorldTest
         Assert.Equal("000000", StoreButtons());
     }
 
-    [Fact] // job 4
+    [Fact]
     public void ShopPageShowsPricesSellsCashAndPaysForAVideo()
     {
         GoOnline();
@@ -109,7 +109,7 @@ public class MenuTests : WorldTest
         Assert.Equal(26000, StaticVariables.Instance.GetCoins);
     }
 
-    [Fact] // job 5
+    [Fact]
     public void WelcomeBonusThenOneDailyClaimADay()
     {
         StartGame(online: false);
@@ -140,7 +140,7 @@ public class MenuTests : WorldTest
         Assert.Equal(2500, StaticVariables.Instance.GetCoins);
     }
 
-    [Fact] // job 6
+    [Fact]
     public void DinoSelectionShowsBuysSharesAndSelects()
     {
         GoOnline();
@@ -172,7 +172,7 @@ public class MenuTests : WorldTest
         Assert.Equal(2, Data.LastSelectedDinosaur);
     }
 
-    [Fact] // job 7
+    [Fact]
     public void MenuAndSelectionPlayTheirMusicAndButtonsTheirSound()
     {
         StartGame(online: false);

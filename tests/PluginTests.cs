@@ -9,14 +9,13 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 3: start-up, settings and the plugin handlers (job 1 is in StartTests).</summary>
+/// <summary>Start-up, settings and the plugin handlers (the offline start is in StartTests).</summary>
 public class PluginTests : WorldTest
 {
     static PluginManager Plugin => PluginManager.Instance;
     static GameData Data => GameDataHandler.Instance.GameData;
     static int Cash => StaticVariables.Instance.GetCoins;
 
-    // Job 2
     [Fact]
     public void OnlineStartLoadsSettingsInitialisesEveryPluginAndRestoresNoAds()
     {
@@ -35,7 +34,6 @@ public class PluginTests : WorldTest
         Assert.Equal("http://exit.example/exit_landscape.html", CaltaVoLib.WebViewUrl);
     }
 
-    // Job 3
     [Fact]
     public void VideoAndInterstitialAdsPassOverNetworksWithoutAnAdAndToastWhenNoneHasOne()
     {
@@ -58,7 +56,7 @@ public class PluginTests : WorldTest
         Assert.Equal("No Ads Found", CaltaVoLib.LastToast);
     }
 
-    // Rule: an ADMOB video entry has no plain video and passes on to the next network.
+    // An ADMOB video entry has no plain video and passes on to the next network.
     [Fact]
     public void AVideoWalkPassesOverAnAdmobEntry()
     {
@@ -73,7 +71,6 @@ public class PluginTests : WorldTest
         Assert.Equal("No Ads Found", CaltaVoLib.LastToast);
     }
 
-    // Job 4
     [Fact]
     public void ShopVideoPlaysAdmobWhenTheOthersHaveNoAdAndGrants1000()
     {
@@ -87,7 +84,6 @@ public class PluginTests : WorldTest
         Assert.Equal("1000 Cash Added Successfully...!", CaltaVoLib.LastToast);
     }
 
-    // Job 5
     [Fact]
     public void LevelEndWaitsTheDelayAndShowsAnInterstitialOnlyAfterTheGap()
     {
@@ -112,7 +108,6 @@ public class PluginTests : WorldTest
         Assert.Equal(new[] { "Level_Completed", "Level_Failed" }, Analytics.Events.Select(e => e.name).Where(n => n.StartsWith("Level")));
     }
 
-    // Job 6
     [Fact]
     public void PurchasesGrantOnlyWhenPaidAndNoAdsStopsInterstitials()
     {
@@ -140,7 +135,6 @@ public class PluginTests : WorldTest
         Assert.True(VungleAdHandler.Instance.IsAdAvailable(VungleAdHandler.Instance.SkippableAdPlacementID));
     }
 
-    // Job 7
     [Fact]
     public void WalletChangesAreAnnouncedSavedOnPauseAndQuitAndReadBackAtTheNextStart()
     {
@@ -170,7 +164,6 @@ public class PluginTests : WorldTest
         Assert.Equal(100, Saved().CashPref);
     }
 
-    // Job 8
     [Fact]
     public void MoreGamesAndRateUsOpenTheStoreAndPromoCodeAddsItsGift()
     {
@@ -188,7 +181,7 @@ public class PluginTests : WorldTest
         Assert.Equal(100, Cash);
     }
 
-    // Rule: the store's receipts merge into the saved list once, a saved no-ads is kept, the install is sent once.
+    // The store's receipts merge into the saved list once, a saved no-ads is kept, the install is sent once.
     [Fact]
     public void RestartKeepsPurchasesWithoutDuplicatesAndTracksTheInstallOnce()
     {
@@ -207,7 +200,7 @@ public class PluginTests : WorldTest
         Assert.DoesNotContain(Analytics.Events, e => e.name == "Install");
     }
 
-    // Rule: offline, no ad, reward or toast; the preload finds an empty list.
+    // Offline, no ad, reward or toast; the preload finds an empty list.
     [Fact]
     public void OfflineNoAdRuns()
     {
@@ -222,7 +215,7 @@ public class PluginTests : WorldTest
         Assert.Equal(0, Cash);
     }
 
-    // Rule: an AdMob entry with no ad goes on to the next network; with no network left, a toast and no reward.
+    // An AdMob entry with no ad goes on to the next network; with no network left, a toast and no reward.
     [Fact]
     public void RewardedVideoFallsPastAdmobWithoutAnAdAndToastsWhenNoneHasOne()
     {
@@ -242,7 +235,7 @@ public class PluginTests : WorldTest
         Assert.Equal(500, Cash);
     }
 
-    // Rule: the grant goes by placement; Resume and DoubleReward need their page, an unknown placement grants nothing.
+    // The grant goes by placement; Resume and DoubleReward need their page, an unknown placement grants nothing.
     [Fact]
     public void RewardsGoByPlacement()
     {
@@ -270,7 +263,7 @@ public class PluginTests : WorldTest
         Assert.Equal(600, Cash);
     }
 
-    // Rule: purchases grant by their index in InAppProducts: 7 all levels, 8 all dinos, 9 and 10 both.
+    // Purchases grant by their index in InAppProducts: 7 all levels, 8 all dinos, 9 and 10 both.
     [Fact]
     public void UnlockPurchasesGrantByIndex()
     {
