@@ -66,7 +66,7 @@ namespace DinoTrex.AI
         Vector3 tempRotation = Vector3.zero;
         [SerializeField]
         protected internal bool rotateAwayfromPlayer;
-        private Vector3 inversePosition;
+        private Vector3 awayDirection;
         private Vector3 playerShootPosition;
         private Vector3 localScale;
         [SerializeField]
@@ -214,14 +214,14 @@ namespace DinoTrex.AI
                 rotateAwayfromPlayer = true;
                 PlayScreamingSound();
 
-                inversePosition = (Player.transform.position - transform.position).normalized;
-                inversePosition *= -1f;
+                awayDirection = (Player.transform.position - transform.position).normalized;
+                awayDirection *= -1f;
                 transform.LookAt(Player);
                 dynamicWaypoint = PoolManager.Instance.InstantiateHumanAIWayPoint();
                 dynamicWaypoint.SetActive(true);
                 // Places a temporary waypoint 40 units directly away from the player; it chains
                 // back to the old target when reached.
-                dynamicWaypoint.transform.position = transform.position + (inversePosition * 40f);
+                dynamicWaypoint.transform.position = transform.position + (awayDirection * 40f);
                 dynamicWaypoint.GetComponent<DynamicAIWayPoint>().targetTransform = targetTransform;
                 StopMoving();
                 // Half the time the character falls first and only starts fleeing after the fall
@@ -273,7 +273,7 @@ namespace DinoTrex.AI
             startMoving = true;
             isWalking = false;
             // Faces away from the player before the new target direction is applied.
-            transform.LookAt(transform.position + (inversePosition * 10f));
+            transform.LookAt(transform.position + (awayDirection * 10f));
             if (dynamicWaypoint != null)
             {
                 targetTransform = dynamicWaypoint.transform;

@@ -7,12 +7,12 @@ namespace DinoTrex.AI
     /// </summary>
     public class CarObstacleHandler : MonoBehaviour
     {
-        AICarController m_aicarcontroller;
+        AICarController m_AICarController;
         int obstacles;
 
         private void Awake()
         {
-            m_aicarcontroller = GetComponentInParent<AICarController>();
+            m_AICarController = GetComponentInParent<AICarController>();
         }
         private void OnTriggerEnter(Collider other)
         {
@@ -26,13 +26,13 @@ namespace DinoTrex.AI
                 return;
             }
 
-            if (other.gameObject == m_aicarcontroller.gameObject)
+            if (other.gameObject == m_AICarController.gameObject)
             {
                 return;
             }
 
             obstacles++;
-            m_aicarcontroller.brake = true;
+            m_AICarController.brake = true;
         }
 
         private void OnTriggerExit(Collider other)
@@ -47,13 +47,13 @@ namespace DinoTrex.AI
                 return;
             }
 
-            if (other.gameObject == m_aicarcontroller.gameObject)
+            if (other.gameObject == m_AICarController.gameObject)
             {
                 return;
             }
             // The brake is released when the last obstacle inside has left.
             obstacles--;
-            m_aicarcontroller.brake = obstacles > 0;
+            m_AICarController.brake = obstacles > 0;
         }
 
         private void OnDisable()

@@ -64,17 +64,17 @@ namespace DinoTrex.AI
             // anyway.
             if (playerNearestAreaAI.Count != 0)
             {
-                foreach (AIHandler aI in playerNearestAreaAI)
+                foreach (AIHandler aiHandler in playerNearestAreaAI)
                 {
-                    aI.InitAI();
+                    aiHandler.InitAI();
                 }
             }
 
             if (playerNearestAreaAICars.Count != 0)
             {
-                foreach (AICarsHandler aIC in playerNearestAreaAICars)
+                foreach (AICarsHandler carsHandler in playerNearestAreaAICars)
                 {
-                    aIC.InitAI();
+                    carsHandler.InitAI();
                 }
             }
         }

@@ -5,11 +5,11 @@ namespace DinoTrex.AI
 {
     public class ParabolicPathHandler : MonoBehaviour
     {
-        private AICarController aICarController;
+        private AICarController carController;
 
         private void Awake()
         {
-            aICarController = GetComponentInParent<AICarController>();
+            carController = GetComponentInParent<AICarController>();
         }
 
         /// <summary>
@@ -18,9 +18,9 @@ namespace DinoTrex.AI
         /// </summary>
         private void OnTriggerEnter(Collider other)
         {
-            if (other.GetComponent<CarAIWayPoint>() && aICarController.target == other.transform)
+            if (other.GetComponent<CarAIWayPoint>() && carController.target == other.transform)
             {
-                aICarController.ActiveParabolaPath(other.GetComponent<CarAIWayPoint>());
+                carController.ActiveParabolaPath(other.GetComponent<CarAIWayPoint>());
             }
         }
     }
